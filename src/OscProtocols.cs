@@ -71,4 +71,49 @@ namespace PRIRORA.OscControl.Assigner
         {
         }
     }
+
+    /// <summary>
+    /// Like Generic, Sigma has no default ports and nothing read-only, but it takes no custom
+    /// addresses and never echoes parameters.
+    /// </summary>
+    internal sealed class SigmaOscProtocol : IOscProtocol
+    {
+        public bool CustomAddressesAllowed { get; }
+        public string DefaultName { get; } = "Sigma";
+
+        public OscDeviceType DeviceType => OscDeviceType.Sigma;
+        public int? DefaultIncomingPort { get; }
+        public int? DefaultHostRxPort { get; }
+        public bool IncomingPortIsReadonly { get; }
+        public bool HostRxPortIsReadonly { get; }
+        public bool DeviceNameIsReadonly { get; }
+
+        public ParameterEchoBehaviour ParameterEchoBehaviour => ParameterEchoBehaviour.Never;
+
+        public void PreconfigureOscAddressSettings(OscDeviceSettings oscDeviceSettings)
+        {
+        }
+    }
+
+    /// <summary>
+    /// Shaped like Sigma: no default ports, nothing read-only, no custom addresses, no echo.
+    /// </summary>
+    internal sealed class SpacemapOscProtocol : IOscProtocol
+    {
+        public bool CustomAddressesAllowed { get; }
+        public string DefaultName { get; } = "SpaceMap";
+
+        public OscDeviceType DeviceType => OscDeviceType.SpaceMap;
+        public int? DefaultIncomingPort { get; }
+        public int? DefaultHostRxPort { get; }
+        public bool IncomingPortIsReadonly { get; }
+        public bool HostRxPortIsReadonly { get; }
+        public bool DeviceNameIsReadonly { get; }
+
+        public ParameterEchoBehaviour ParameterEchoBehaviour => ParameterEchoBehaviour.Never;
+
+        public void PreconfigureOscAddressSettings(OscDeviceSettings oscDeviceSettings)
+        {
+        }
+    }
 }
