@@ -185,13 +185,21 @@ namespace PRIRORA.OscControl.Assigner
             m_nameFunction.SetInputValidity(BoolToInputValidity(!m_oscProtocol.DeviceNameIsReadonly));
 
             // Parameter mappings can only be edited on generic devices. Other types get both input
-            // and output disabled.
+            // and output disabled; a generic device enables both again, since the slot's functions
+            // outlive the settings that held them before.
             if (m_oscProtocol.DeviceType != OscDeviceType.Generic)
             {
                 m_oscSwitchParametersFunction.SetInputValidity(InputValidity.Disabled);
                 m_oscSwitchParametersFunction.SetOutputValidity(OutputValidity.Disabled);
                 m_oscRealParametersFunction.SetInputValidity(InputValidity.Disabled);
                 m_oscRealParametersFunction.SetOutputValidity(OutputValidity.Disabled);
+            }
+            else
+            {
+                m_oscSwitchParametersFunction.SetInputValidity(InputValidity.Valid);
+                m_oscSwitchParametersFunction.SetOutputValidity(OutputValidity.Valid);
+                m_oscRealParametersFunction.SetInputValidity(InputValidity.Valid);
+                m_oscRealParametersFunction.SetOutputValidity(OutputValidity.Valid);
             }
         }
 
