@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using PRIRORA.NetworkTypes;
@@ -18,7 +19,8 @@ namespace PRIRORA.OscControl.Tests
         {
             var device = BuildGenericDevice();
             var announced = new List<OscGenericParameterSettingsEventArgs>();
-            OscDeviceSettings.ParameterSettingsChanged += (sender, args) => announced.Add(args);
+            EventHandler<OscGenericParameterSettingsEventArgs> handler = (sender, args) => announced.Add(args);
+            OscDeviceSettings.ParameterSettingsChanged += handler;
 
             EnterRows(Generic, "OscDeviceRealParameters",
                 s_fader,
@@ -28,6 +30,7 @@ namespace PRIRORA.OscControl.Tests
             EnterRows(Generic, "OscDeviceSwitchParameters",
                 new OscDeviceParameterData("Mute", "/mute/*", ParameterType.Switch, OscDataType.Integer, LedColourType.Green, 0.4f, 9.6f),
                 new OscDeviceParameterData("Step", "/step", ParameterType.Delta, OscDataType.Integer, LedColourType.Green, -2.5f, 2.5f));
+            OscDeviceSettings.ParameterSettingsChanged -= handler;
 
             var settings = device.ParameterSettings;
             Assert.Equal(5, settings.Count);

@@ -21,7 +21,6 @@ namespace PRIRORA.OscControl.Tests
     /// </summary>
     public abstract class SlotTestBase : IDisposable
     {
-        protected const int Sigma = (int) OscDeviceIndex.Sigma;
         protected const int Lisa = (int) OscDeviceIndex.Lisa;
         protected const int Generic = (int) OscDeviceIndex.Generic;
 

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using PRIRORA.GenericFunctions;
@@ -116,9 +117,11 @@ namespace PRIRORA.OscControl.Tests
         public void DeviceTypeIsReadByIndexAndAChangeIsAnnounced()
         {
             var changes = new List<OscDeviceTypeEventArgs>();
-            m_manager.DeviceTypeChanged += (sender, args) => changes.Add(args);
+            EventHandler<OscDeviceTypeEventArgs> handler = (sender, args) => changes.Add(args);
+            m_manager.DeviceTypeChanged += handler;
 
             m_manager.HandleDeviceTypeChanged(Lisa);
+            m_manager.DeviceTypeChanged -= handler;
 
             Assert.Equal((Lisa, OscDeviceType.Lisa), (changes[0].DeviceIndex, changes[0].DeviceType));
             Assert.Equal(OscDeviceType.SpaceMap, m_manager.GetTypeOfDeviceAtIndex(3));
