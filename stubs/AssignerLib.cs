@@ -35,6 +35,8 @@ namespace PRIRORA.AssignerLib
     {
         public static event EventHandler<EventArgs> DisplaysUpdated;
 
+        private EventArgs m_withheld;
+
         protected AssignerFunction(string name, AssignerRegularity regularity, IndexRangeType indexRangeType, int index)
         {
             Name = name;
@@ -54,14 +56,25 @@ namespace PRIRORA.AssignerLib
         public void SetOutputValidity(OutputValidity outputValidity)
         {
             OutputValidity = outputValidity;
+            if (outputValidity == OutputValidity.Valid && m_withheld != null)
+            {
+                var withheld = m_withheld;
+                m_withheld = null;
+                SendToDisplays(withheld);
+            }
         }
 
         /// <summary>
-        /// Sends nothing while the output validity is Disabled.
+        /// Sends nothing while the output validity is Disabled, but keeps the last thing it was
+        /// given then and sends it once the output is Valid again.
         /// </summary>
         public void SendToDisplays(EventArgs args)
         {
-            if (OutputValidity == OutputValidity.Disabled) return;
+            if (OutputValidity == OutputValidity.Disabled)
+            {
+                m_withheld = args;
+                return;
+            }
 
             DisplaysUpdated?.Invoke(this, args);
         }

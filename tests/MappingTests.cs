@@ -95,6 +95,8 @@ namespace PRIRORA.OscControl.Tests
         {
             m_manager.AddDevicesSettings(new OscDevicesData(new[] { Stored(OscDeviceType.Ds100, Generic) }));
             m_manager.AddDevicesSettings(null);
+            Assert.Equal((8, 8), (LastShown<OscParameterValueEventArgs>("OscDeviceRealParameters", Generic).ParameterData.Length,
+                LastShown<OscParameterValueEventArgs>("OscDeviceSwitchParameters", Generic).ParameterData.Length));
             var device = BuildGenericDevice();
 
             EnterRows(Generic, "OscDeviceRealParameters", s_fader);
