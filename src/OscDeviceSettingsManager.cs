@@ -383,15 +383,14 @@ namespace PRIRORA.OscControl.Assigner
 
             lock (m_oscDeviceSettings)
             {
-                // This is the live values collection, not a copy, so the loop below runs outside
-                // the lock and a concurrent AddDevicesSettings can change it while it is being
-                // enumerated.
+                // This is the live values collection, not a copy, so the loop below stays inside
+                // the lock and a concurrent AddDevicesSettings waits until it is done.
                 allSettings = m_oscDeviceSettings.Values;
-            }
 
-            foreach (var settings in allSettings)
-            {
-                settings.UpdateLocalIpAddress(updatedIpAddress);
+                foreach (var settings in allSettings)
+                {
+                    settings.UpdateLocalIpAddress(updatedIpAddress);
+                }
             }
         }
     }

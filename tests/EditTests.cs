@@ -140,5 +140,24 @@ namespace PRIRORA.OscControl.Tests
             Assert.Equal(IPAddress.Loopback, m_manager.LocalIpAddress);
             Assert.Contains("Invalid IP address string: not an address", errors);
         }
+
+        [Fact] // Job 8: local address, while the console loads a show on another thread
+        public void TheLocalAddressCanBeSetWhileTheSlotsAreLoaded()
+        {
+            var loading = System.Threading.Tasks.Task.Run(() =>
+            {
+                for (int n = 0; n < 50000; n++)
+                {
+                    m_manager.AddDevicesSettings(null);
+                }
+            });
+
+            while (!loading.IsCompleted)
+            {
+                m_manager.UpdateLocalIp("127.0.0.1");
+            }
+
+            loading.Wait();
+        }
     }
 }
