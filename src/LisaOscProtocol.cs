@@ -298,7 +298,7 @@ namespace PRIRORA.OscControl.Assigner
 		{
 			{ SessionChangedNoArgument, new OscDeviceParameterData("Session Changed", @"/prirora/Console/Session/!", SessionChangedNoArgument.ParameterType, OscDataType.None, LedColourType.None, 0, 0) },
 			{ SetSelectionToChanNoArgument, new OscDeviceParameterData("Set Selection to Source", @"/prirora/sel/src/*", SetSelectionToChanNoArgument.ParameterType, OscDataType.None, LedColourType.None, 0, 0) },
-			{ SetSelectionToMixNoArgument, new OscDeviceParameterData("Set Selection to Source", @"/prirora/sel/mix/*", SetSelectionToMixNoArgument.ParameterType, OscDataType.None, LedColourType.None, 0, 0) },
+			{ SetSelectionToMixNoArgument, new OscDeviceParameterData("Set Selection to Mix", @"/prirora/sel/mix/*", SetSelectionToMixNoArgument.ParameterType, OscDataType.None, LedColourType.None, 0, 0) },
 			{ SetSelectionToSelectionGroupNoArgument, new OscDeviceParameterData("Set Selection to Selection Group", @"/prirora/sel/grp/*", SetSelectionToSelectionGroupNoArgument.ParameterType, OscDataType.None, LedColourType.None, 0, 0) },
 			{ SetSelectionToMultipleNoArgument, new OscDeviceParameterData("Set Selection to Multiple", @"/prirora/sel/multiple", SetSelectionToMultipleNoArgument.ParameterType, OscDataType.None, LedColourType.None, 0, 0) },
 			{ SetSelectionToNoneNoArgument, new OscDeviceParameterData("Set Selection to None", @"/prirora/sel/none", SetSelectionToNoneNoArgument.ParameterType, OscDataType.None, LedColourType.None, 0, 0) },

@@ -507,6 +507,7 @@ namespace PRIRORA.OscControl.Assigner
                 && existingDevice is TranslatingOscDevice translatingOscDevice)
             {
                 Device = translatingOscDevice;
+                Device.Name = deviceName;
                 Device.TrySetIpAddress(IpAddress);
                 // The ports must fit in 0 to 65535 for these ushort casts.
                 Device.SetIncomingPort((ushort?) incomingPort);
