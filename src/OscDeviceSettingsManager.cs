@@ -149,7 +149,7 @@ namespace PRIRORA.OscControl.Assigner
 
                 // Exactly three stored devices is treated as data saved without the SpaceMap slot,
                 // so the slots are rebuilt with room for it.
-                bool defaultsCheckuired = data.OscDevices.Length == 3;
+                bool spaceMapSlotMissing = data.OscDevices.Length == 3;
 
                 foreach (var deviceData in data.OscDevices)
                 {
@@ -168,7 +168,7 @@ namespace PRIRORA.OscControl.Assigner
                     // Only a Generic device is moved up one slot when the three-device layout is
                     // detected; other types keep their stored index. For example, a Generic stored
                     // at index 3 lands at 4.
-                    int adjustedIndex = defaultsCheckuired ? index + 1 : index;
+                    int adjustedIndex = spaceMapSlotMissing ? index + 1 : index;
 
                     if (deviceType == OscDeviceType.Generic)
                     {
@@ -197,7 +197,7 @@ namespace PRIRORA.OscControl.Assigner
                     }
                 }
 
-                if (defaultsCheckuired)
+                if (spaceMapSlotMissing)
                 {
                     // With three stored devices this is index 3, the slot freed by moving the
                     // Generic device up.
@@ -379,15 +379,11 @@ namespace PRIRORA.OscControl.Assigner
 
             LocalIpAddress = updatedIpAddress;
 
-            IEnumerable<OscDeviceSettings> allSettings;
-
             lock (m_oscDeviceSettings)
             {
-                // This is the live values collection, not a copy, so the loop below stays inside
-                // the lock and a concurrent AddDevicesSettings waits until it is done.
-                allSettings = m_oscDeviceSettings.Values;
-
-                foreach (var settings in allSettings)
+                // The loop stays inside the lock, so a concurrent AddDevicesSettings waits until it
+                // is done.
+                foreach (var settings in m_oscDeviceSettings.Values)
                 {
                     settings.UpdateLocalIpAddress(updatedIpAddress);
                 }
