@@ -197,7 +197,7 @@ namespace PRIRORA.OscControl.Assigner
 
 		private static readonly Dictionary<DeviceParameterId, OscDeviceParameterData> s_intParameterArgs = new Dictionary<DeviceParameterId, OscDeviceParameterData>
 		{
-			{ HeartbeatInt, new OscDeviceParameterData("Heartbeat", @"/prirora/Console/Session/Filename", HeartbeatInt.ParameterType, OscDataType.Int, LedColourType.None, 1f, 2147483647f)},
+			{ HeartbeatInt, new OscDeviceParameterData("Heartbeat", @"/prirora/Console/Session/Filename", HeartbeatInt.ParameterType, OscDataType.Int, LedColourType.None, 1f, int.MaxValue)},
 			{ SetLisaGroupModeInt, new OscDeviceParameterData("Set L-ISA Group Mode", @"/prirora/flag/grp/*", SetLisaGroupModeInt.ParameterType, OscDataType.Int)},
 			{ SetChanLisaModeInt, new OscDeviceParameterData("Set Chan L-ISA Mode", @"/prirora/flag/src/*", SetChanLisaModeInt.ParameterType, OscDataType.Int)},
 			{ SetMixLisaModeInt, new OscDeviceParameterData("Set Mix L-ISA Mode", @"/prirora/flag/mix/*", SetMixLisaModeInt.ParameterType, OscDataType.Int)},
