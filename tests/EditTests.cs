@@ -12,7 +12,7 @@ namespace PRIRORA.OscControl.Tests
 {
     public class EditTests : SlotTestBase
     {
-        [Fact] // Job 3: edit a slot from the displays
+        [Fact]
         public void EnteringTheLisaAddressBuildsRegistersAndAnnouncesItsDevice()
         {
             var announced = new List<OscDeviceAddedEventArgs>();
@@ -91,7 +91,7 @@ namespace PRIRORA.OscControl.Tests
             Assert.Equal(("DS100", 50010, 50011), (ds100.Name, ds100.IncommingPort, ds100.HostRxPort));
         }
 
-        [Fact] // Job 4: enable, disable and parameter echo
+        [Fact]
         public void SwitchesEnableTheDeviceAndSetEchoWhereTheProtocolAllowsIt()
         {
             var device = BuildGenericDevice();
@@ -125,7 +125,7 @@ namespace PRIRORA.OscControl.Tests
             Assert.True(DeviceAt(Generic).EchoParameters);
         }
 
-        [Fact] // Job 8: local address
+        [Fact]
         public void TheLocalAddressReachesBuiltAndLaterDevicesAndABadTextChangesNothing()
         {
             m_manager.UpdateLocalIp("::1");
@@ -141,7 +141,7 @@ namespace PRIRORA.OscControl.Tests
             Assert.Contains("Invalid IP address string: not an address", errors);
         }
 
-        [Fact] // Job 8: local address, while the console loads a show on another thread
+        [Fact]
         public void TheLocalAddressCanBeSetWhileTheSlotsAreLoaded()
         {
             var loading = System.Threading.Tasks.Task.Run(() =>

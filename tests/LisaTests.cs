@@ -6,7 +6,7 @@ namespace PRIRORA.OscControl.Tests
 {
     public class LisaTests : SlotTestBase
     {
-        [Fact] // Job 10: L-ISA tables
+        [Fact]
         public void GetterAddressesEndInGetAndTheTablesHaveTheirTotals()
         {
             Assert.Equal("/prirora/master/level/get", new LisaOscProtocol().GetGetterAddress("/prirora/master/level"));

@@ -14,7 +14,7 @@ namespace PRIRORA.OscControl.Tests
         private static readonly OscDeviceParameterData s_fader =
             new OscDeviceParameterData("Fader", "/fader/*", ParameterType.Real, OscDataType.Float, LedColourType.Blue, 0, 1, 0);
 
-        [Fact] // Job 5: Generic parameter mappings from the displays
+        [Fact]
         public void MappingRowsBecomeTheDevicesSettingsAndAreAnnounced()
         {
             var device = BuildGenericDevice();

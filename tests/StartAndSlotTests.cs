@@ -12,7 +12,7 @@ namespace PRIRORA.OscControl.Tests
 {
     public class StartAndSlotTests : SlotTestBase
     {
-        [Fact] // Job 1: start
+        [Fact]
         public void InitialiseSetsUpAnEmptyDeviceLayerOnPort16004WithDiagnosticsOnStandardError()
         {
             BuildGenericDevice();
@@ -24,7 +24,7 @@ namespace PRIRORA.OscControl.Tests
             Assert.Contains("Invalid index.", StandardErrorOf(() => m_manager.GetTypeOfDeviceAtIndex(7)));
         }
 
-        [Fact] // Job 2: default slots
+        [Fact]
         public void DefaultSlotsHaveTheirProtocolsValuesAndReachTheDisplays()
         {
             m_manager.AddDevicesSettings(null);
@@ -47,7 +47,7 @@ namespace PRIRORA.OscControl.Tests
             Assert.Equal(new[] { "", "8811", "", "" }, list.Select(n => n.IncomingPort));
         }
 
-        [Fact] // Job 6: save
+        [Fact]
         public void SavedSettingsHoldEverySlotAndCanBeTakenByType()
         {
             EnterIpAddress(Lisa, "127.0.0.1");
@@ -71,7 +71,7 @@ namespace PRIRORA.OscControl.Tests
             Assert.Equal(77, DeviceAt(Lisa).ParameterSettings.Count);
         }
 
-        [Fact] // Job 7: load
+        [Fact]
         public void LoadingReplacesEverySlotAndSkipsAnUnknownDeviceType()
         {
             EnterIpAddress(Lisa, "127.0.0.1");
@@ -113,7 +113,7 @@ namespace PRIRORA.OscControl.Tests
             Assert.Null(DeviceAt(3));
         }
 
-        [Fact] // Job 9: device type
+        [Fact]
         public void DeviceTypeIsReadByIndexAndAChangeIsAnnounced()
         {
             var changes = new List<OscDeviceTypeEventArgs>();
